@@ -68,7 +68,7 @@ namespace GDAEdit
 			headers[1 ]=(byte)'I';
 			headers[2 ]=(byte)'F';
 			headers[3 ]=(byte)'F';
-			UInt32 riff_size=dataLength+44-8-28;
+			UInt32 riff_size=dataLength+44-8;
 			writeToBytes(headers,4,riff_size);
 			headers[8 ]=(byte)'W';
 			headers[9 ]=(byte)'A';	
