@@ -9,7 +9,8 @@ namespace GDAEdit
 {
 	/// <summary>
 	/// Reads an XA file, decodes it through xadec.dll and writes the result as a wave file. ReadXA
-	/// must run before WriteWav, because only ReadXA sets wfx and xash.
+	/// must run before each WriteWav, because only ReadXA sets wfx and xash, and WriteWav frees the
+	/// decoded buffer.
 	/// </summary>
 	public class ConvertAudioBuffer
 	{
@@ -111,6 +112,7 @@ namespace GDAEdit
 			for(int i=0;i<(long)xash.nDstLen;i++)
 				bw.Write(Marshal.ReadByte(xash.pDst,i));
 			writeFile.Close();
+			Marshal.FreeHGlobal(pd);
 		}	
 
 		public void ReadXA(String fileName)
@@ -188,7 +190,8 @@ namespace GDAEdit
 			xash.nDstUsed=0;
 
 			XAdec.xaDecodeConvert(hxas, ref xash);
-			// Only the decoder handle is closed. pd stays allocated for WriteWav.
+			Marshal.FreeHGlobal(ps);
+			// The decoder handle is closed. pd stays allocated for WriteWav, which frees it.
 			XAdec.xaDecodeClose(hxas);	
 
 		}
