@@ -174,6 +174,11 @@ namespace GDAEdit
 			Marshal.Copy(formatByte,0,ps,(int)xah.nDataLen);
 			// The decoder fills wfx, which WriteWav later uses for the header.
 			hxas = XAdec.xaDecodeOpen(ref xah,ref wfx);
+			if (hxas == 0)
+			{
+				Marshal.FreeHGlobal(ps);
+				throw new InvalidDataException("xadec.dll refused the XA header.");
+			}
 			ulong dlen=0;
 			XAdec.xaDecodeSize(hxas, xah.nDataLen, ref dlen);
 			pd    = Marshal.AllocHGlobal((int)dlen);

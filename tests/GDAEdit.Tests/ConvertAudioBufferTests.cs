@@ -89,9 +89,11 @@ namespace GDAEdit.Tests
 		}
 
 		[Fact]
-		public void DataLengthBeyondFileThrows()
+		public void DataLengthBeyondFileOrRefusedHeaderThrows()
 		{
 			Assert.Throws<InvalidDataException>(() => Convert(1, 28, 0, new byte[16], 17));
+			// No channels: xaDecodeOpen refuses the header, and no WAV with empty fmt fields is written.
+			Assert.Throws<InvalidDataException>(() => Convert(0, 28, 0, new byte[16], 16));
 		}
 
 		[Fact]
