@@ -109,7 +109,7 @@ namespace GDAEdit
 
 			bw.Write(wavHeader);
 			// Copies only nDstLen bytes, which may be less than the size of the pd buffer.
-			for(int i=0;i<(long)xash.nDstLen;i++)
+			for(int i=0;i<xash.nDstLen;i++)
 				bw.Write(Marshal.ReadByte(xash.pDst,i));
 			writeFile.Close();
 			Marshal.FreeHGlobal(pd);
@@ -122,7 +122,7 @@ namespace GDAEdit
 			byte[]  srcByte,formatByte;
 			// XAHEADER is 32 bytes. The reads below use the same offsets, 0 to 31. A file shorter
 			// than 32 bytes makes BitConverter throw.
-			int len = Marshal.SizeOf((object)xah);
+			int len = Marshal.SizeOf(xah);
 			srcByte = br.ReadBytes(len);
 			int posb=0;
 			// Lengths match each SizeConst so the struct marshals whole to xaDecodeOpen.
