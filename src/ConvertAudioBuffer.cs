@@ -119,7 +119,7 @@ namespace GDAEdit
 		{
 			FileStream dataFile = new FileStream(fileName, FileMode.Open, FileAccess.Read);
 			BinaryReader br = new BinaryReader(dataFile);
-			byte[]  srcByte,formatByte;
+			byte[]  srcByte,encodedBytes;
 			// XAHEADER is 32 bytes. The reads below use the same offsets, 0 to 31. A file shorter
 			// than 32 bytes makes BitConverter throw.
 			int len = Marshal.SizeOf(xah);
@@ -161,17 +161,17 @@ namespace GDAEdit
 			xah.pad[3]=srcByte[posb];	
 			posb++;
 			// Everything after the 32-byte header is treated as encoded data.
-			int len2 = (int)dataFile.Length - len;
-			formatByte = br.ReadBytes(len2);
+			int encodedLen = (int)dataFile.Length - len;
+			encodedBytes = br.ReadBytes(encodedLen);
 			br.Close();
 			dataFile.Close();
 
 			//open src-byte data;
-			if (xah.nDataLen > formatByte.Length)
+			if (xah.nDataLen > encodedBytes.Length)
 				throw new InvalidDataException("XA data length exceeds file size.");
-			// The check above ensures formatByte holds nDataLen bytes, so Copy stays in range.
+			// The check above ensures encodedBytes holds nDataLen bytes, so Copy stays in range.
 			ps = Marshal.AllocHGlobal((int)xah.nDataLen);
-			Marshal.Copy(formatByte,0,ps,(int)xah.nDataLen);
+			Marshal.Copy(encodedBytes,0,ps,(int)xah.nDataLen);
 			// The decoder fills wfx, which WriteWav later uses for the header.
 			hxas = XAdec.xaDecodeOpen(ref xah,ref wfx);
 			if (hxas == 0)
